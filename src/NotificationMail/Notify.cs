@@ -2292,7 +2292,6 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                     sc.EnableSsl = false;
                 }
 
-                sc.UseDefaultCredentials = true;
 
                 // add from,to mailaddresses
                 MailMessage m = new MailMessage();
@@ -3631,7 +3630,7 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                                 int end = mailAccount[curMailAccount].LastIndexOf("</RCPT>");
                                 string strText = mailAccount[curMailAccount].Substring(start, end - start);
 
-                                strText = strText.Replace(Environment.NewLine, "");
+                                strText = strText.Replace("\r\n", "");
 
                                 strAllAlertSection += strText + "<LEP_SEP>";
                             }

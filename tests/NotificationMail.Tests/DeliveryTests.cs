@@ -1,0 +1,51 @@
+using System;
+using System.IO;
+using Xunit;
+
+namespace NotificationMail.Tests
+{
+    public class DeliveryTests
+    {
+        [Fact]
+        public void Delivery_WithLogin_ReachesSmtpServer()
+        {
+            using (var run = new ProgramRun())
+            {
+                run.StartSmtp();
+                run.WriteFile(@"Notifications/notify.dat", ProgramRun.NotifyDat(false, false, true, false, run.Port,
+                    login: "alerts", pwd: SysazoEncryption.EncryptString("s3cret!")));
+                run.WriteHosts(Tuple.Create("FILESRV01", 0));
+                run.WriteFile("FSA/Notification/FSALicInfo.txt", "");
+
+                run.Run();
+
+                Assert.Contains(">FILESRV01<", Assert.Single(run.Mails()).Item2);
+                Assert.Single(run.SentItems);
+                Assert.Empty(run.Outbox);
+                Assert.Single(run.AlertRows());
+            }
+        }
+
+        [Theory]
+        [InlineData("alerts")]
+        [InlineData("")]
+        public void Delivery_WhenSmtpServerIsDown_SavesAlertInOutboxAndRecordsIt(string login)
+        {
+            using (var run = new ProgramRun())
+            {
+                run.WriteFile(@"Notifications/notify.dat", ProgramRun.NotifyDat(false, false, true, false, run.Port,
+                    login: login, pwd: login == "" ? "" : SysazoEncryption.EncryptString("s3cret!")));
+                run.WriteHosts(Tuple.Create("FILESRV01", 0));
+                run.WriteFile("FSA/Notification/FSALicInfo.txt", "");
+
+                run.Run();
+
+                string eml = Assert.Single(run.Outbox);
+                Assert.StartsWith("NOTIFY_Failed{", Path.GetFileName(eml));
+                Assert.Contains(">FILESRV01<", MimeKit.MimeMessage.Load(eml).HtmlBody);
+                Assert.Empty(run.SentItems);
+                Assert.Single(run.AlertRows());
+            }
+        }
+    }
+}

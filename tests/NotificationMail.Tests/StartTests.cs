@@ -1,0 +1,57 @@
+using System;
+using System.IO;
+using Xunit;
+
+namespace NotificationMail.Tests
+{
+    public class StartTests
+    {
+        [Fact]
+        public void Start_MailsLicenceAlertToEveryRecipient_KeepsCopyAndRecordsIt()
+        {
+            using (var run = new ProgramRun())
+            {
+                run.StartSmtp();
+                run.WriteFile(@"Notifications/notify.dat", ProgramRun.NotifyDat(false, false, true, false, run.Port));
+                run.WriteHosts(Tuple.Create("FILESRV01", 0), Tuple.Create("NETAPP01", 1));
+                run.WriteFile("FSA/Notification/FSALicInfo.txt", "");
+
+                run.Run();
+
+                var mail = Assert.Single(run.Mails());
+                Assert.Equal(new[] { "ops@example.test", "admin@example.test" }, mail.Item1);
+                Assert.Contains("License may be expired or not valid for all file server(s).", mail.Item2);
+                Assert.Contains(">FILESRV01<", mail.Item2);
+                Assert.Contains(">NETAPP01<", mail.Item2);
+                Assert.Contains("NetApp 7 Mode", mail.Item2);
+                Assert.Contains("FILESRV01", MimeKit.MimeMessage.Load(Assert.Single(run.SentItems)).HtmlBody);
+                Assert.Equal("ops@example.test;admin@example.test", Assert.Single(run.AlertRows()));
+            }
+        }
+
+        [Theory]
+        [InlineData(null, "Notify.dat file does not exist,so application is closed")]
+        [InlineData("false", "Return with error  : ")]
+        [InlineData("25x", "Exception - UpdateNotifyInfo : ")]
+        public void Start_WithUnusableNotifyDat_LogsAndEnds(string alertFlagOrPort, string logLine)
+        {
+            using (var run = new ProgramRun())
+            {
+                if (alertFlagOrPort == "false")
+                {
+                    run.WriteFile(@"Notifications/notify.dat", ProgramRun.NotifyDat(true, true, true, true, run.Port, alertFlag: "false"));
+                }
+                else if (alertFlagOrPort != null)
+                {
+                    run.WriteFile(@"Notifications/notify.dat", ProgramRun.NotifyDat(true, true, true, true, run.Port).Replace("<PORT>" + run.Port, "<PORT>" + alertFlagOrPort));
+                }
+
+                run.Start();
+
+                Assert.True(run.WaitForExit(8), "the program waited for exit");
+                Assert.Contains(logLine, run.Log);
+                Assert.DoesNotContain("Without admin credentials Notification sent", run.Log);
+            }
+        }
+    }
+}
