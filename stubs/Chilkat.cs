@@ -41,13 +41,11 @@ namespace Chilkat
 
         public string From
         {
-            get { return m_message.From.ToString(); }
-            set { m_message.From.Clear(); m_message.From.Add(MailboxAddress.Parse(value)); }
+            set { m_message.From.Add(MailboxAddress.Parse(value)); }
         }
 
         public string Subject
         {
-            get { return m_message.Subject; }
             set { m_message.Subject = value; }
         }
 

@@ -128,7 +128,7 @@ namespace NotificationMail.Tests
             return rows;
         }
 
-        public void Start(string registryPath = null)
+        public void Start()
         {
             var info = new ProcessStartInfo("mono", "\"" + Path.Combine(Dir, "NotificationMail.exe") + "\"")
             {
@@ -138,7 +138,7 @@ namespace NotificationMail.Tests
                 WorkingDirectory = Dir
             };
             info.EnvironmentVariables["MONO_IOMAP"] = "all";
-            info.EnvironmentVariables["MONO_REGISTRY_PATH"] = registryPath ?? RegistryPath;
+            info.EnvironmentVariables["MONO_REGISTRY_PATH"] = RegistryPath;
             m_process = Process.Start(info);
             m_process.OutputDataReceived += (sender, e) => { };
             m_process.BeginOutputReadLine();
@@ -158,9 +158,9 @@ namespace NotificationMail.Tests
         }
 
         /// <summary>Starts the program, types `exit`, and waits for it to end.</summary>
-        public void Run(string registryPath = null)
+        public void Run()
         {
-            Start(registryPath);
+            Start();
             Exit();
         }
 

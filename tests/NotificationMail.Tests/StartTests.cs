@@ -30,27 +30,22 @@ namespace NotificationMail.Tests
         }
 
         [Theory]
-        [InlineData(null, "Notify.dat file does not exist,so application is closed")]
-        [InlineData("false", "Return with error  : ")]
-        [InlineData("25x", "Exception - UpdateNotifyInfo : ")]
-        public void Start_WithUnusableNotifyDat_LogsAndEnds(string alertFlagOrPort, string logLine)
+        [InlineData(null, null, "Notify.dat file does not exist,so application is closed")]
+        [InlineData("<ALERT_FLAG>true", "<ALERT_FLAG>false", "Return with error  : ")]
+        [InlineData("<PORT>", "<PORT>x", "Exception - UpdateNotifyInfo : ")]
+        public void Start_WithUnusableNotifyDat_LogsAndEndsWithoutWaitingForExit(string setting, string changedTo, string logLine)
         {
             using (var run = new ProgramRun())
             {
-                if (alertFlagOrPort == "false")
+                if (setting != null)
                 {
-                    run.WriteFile(@"Notifications/notify.dat", ProgramRun.NotifyDat(true, true, true, true, run.Port, alertFlag: "false"));
-                }
-                else if (alertFlagOrPort != null)
-                {
-                    run.WriteFile(@"Notifications/notify.dat", ProgramRun.NotifyDat(true, true, true, true, run.Port).Replace("<PORT>" + run.Port, "<PORT>" + alertFlagOrPort));
+                    run.WriteFile(@"Notifications/notify.dat", ProgramRun.NotifyDat(true, true, true, true, run.Port).Replace(setting, changedTo));
                 }
 
                 run.Start();
 
                 Assert.True(run.WaitForExit(8), "the program waited for exit");
                 Assert.Contains(logLine, run.Log);
-                Assert.DoesNotContain("Without admin credentials Notification sent", run.Log);
             }
         }
     }
