@@ -35,7 +35,14 @@ namespace NotificationMail.Tests
             }
         }
 
-        public string Log => ReadIfExists(Path.Combine(Dir, "Notifications", "NotificationsLogs", "NotificationAlert.log"));
+        public string Log
+        {
+            get
+            {
+                string path = Path.Combine(Dir, "Notifications", "NotificationsLogs", "NotificationAlert.log");
+                return File.Exists(path) ? File.ReadAllText(path) : "";
+            }
+        }
 
         public string[] SentItems => EmlFiles("Sent items");
 
@@ -149,19 +156,13 @@ namespace NotificationMail.Tests
             return m_process.WaitForExit(seconds * 1000);
         }
 
-        /// <summary>Types `exit` and waits for the program to end.</summary>
-        public void Exit()
-        {
-            m_process.StandardInput.WriteLine("exit");
-            m_process.StandardInput.Flush();
-            Assert.True(WaitForExit(90), "the program did not end on exit");
-        }
-
         /// <summary>Starts the program, types `exit`, and waits for it to end.</summary>
         public void Run()
         {
             Start();
-            Exit();
+            m_process.StandardInput.WriteLine("exit");
+            m_process.StandardInput.Flush();
+            Assert.True(WaitForExit(90), "the program did not end on exit");
         }
 
         public void Dispose()
@@ -184,11 +185,6 @@ namespace NotificationMail.Tests
         {
             string path = Path.Combine(Dir, "License Alerts", "AlertReports", folder);
             return Directory.Exists(path) ? Directory.GetFiles(path, "*.eml") : new string[0];
-        }
-
-        private static string ReadIfExists(string path)
-        {
-            return File.Exists(path) ? File.ReadAllText(path) : "";
         }
 
         private static void Execute(SQLiteConnection connection, string sql)

@@ -1,4 +1,3 @@
-using System.IO;
 using System.Threading;
 using Xunit;
 
@@ -11,12 +10,11 @@ namespace NotificationMail.Tests
         {
             using (var run = new ProgramRun())
             {
-                string notifyDat = Path.Combine(run.Dir, "Notifications", "notify.dat");
-                File.WriteAllText(notifyDat, ProgramRun.NotifyDat(false, false, false, false, run.Port));
+                run.WriteFile(@"Notifications/notify.dat", ProgramRun.NotifyDat(false, false, false, false, run.Port));
                 run.Start();
                 Thread.Sleep(2000);
 
-                File.WriteAllText(notifyDat, ProgramRun.NotifyDat(false, false, false, false, run.Port, rcpt: "ops@example.test"));
+                run.WriteFile(@"Notifications/notify.dat", ProgramRun.NotifyDat(false, false, false, false, run.Port, rcpt: "ops@example.test"));
                 for (int i = 0; i < 45 && !run.Log.Contains("Notify File Updated...."); i++)
                 {
                     Thread.Sleep(1000);
@@ -24,7 +22,7 @@ namespace NotificationMail.Tests
                 Assert.Contains("Notify File Updated....", run.Log);
                 Assert.False(run.HasExited);
 
-                File.WriteAllText(notifyDat, ProgramRun.NotifyDat(false, false, false, false, run.Port, alertFlag: "false"));
+                run.WriteFile(@"Notifications/notify.dat", ProgramRun.NotifyDat(false, false, false, false, run.Port, alertFlag: "false"));
                 Assert.True(run.WaitForExit(45), "the program did not end by itself");
                 Assert.Contains("Uncheck all notification......", run.Log);
             }
