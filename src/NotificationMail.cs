@@ -149,9 +149,9 @@ namespace NotificationMail
 {
     public class DomainAuditDetails
     {
-        public List<GroupPolicyServerList> m_listGroupPolicyServer { get; set; }
+        public List<GroupPolicyServerList> m_listGroupPolicyServer { get; set; } = new List<GroupPolicyServerList>();
 
-        public List<ServerList> m_listServerList { get; set; }
+        public List<ServerList> m_listServerList { get; set; } = new List<ServerList>();
 
         public string m_strDomainName { get; set; }
 

@@ -1190,6 +1190,12 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
             {
                 WriteErrorLogForAlert(ex.Message);
             }
+            finally
+            {
+                sql_DataReader?.Close();
+                sqlLite_Command?.Dispose();
+                sqlLite_Connection?.Close();
+            }
             return sqlDBConnection;
         }
 
@@ -3302,7 +3308,8 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
             {
                 foreach (string strAlertSection in m_objListAlert)
                 {
-                    if (m_bIsAlertEnabled)
+                    string strError = "";
+                    if (m_bIsAlertEnabled && UpdateNotifyInfo(ref m_objNotiFyFileInfo, strAlertSection, ref strError))
                     {
                         bStatus = SendWithOutCred(ref objExchangeAlertInfo);
                         if (bStatus)
@@ -3321,10 +3328,9 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
             {
                 foreach (string strAlertSection in m_objListAlert)
                 {
-
-                    if (m_bIsAlertEnabled)
+                    string strError = "";
+                    if (m_bIsAlertEnabled && UpdateNotifyInfo(ref m_objNotiFyFileInfo, strAlertSection, ref strError))
                     {
-                        string strError = ""; ;
                         bStatus = SendWitCredUsingSMTP(ref objExchangeAlertInfo, ref strError);
                         if (bStatus)
                         {

@@ -8,11 +8,11 @@ namespace NotificationMail.Tests
 {
     /// <summary>
     /// One run with every check on: domain corp.test in the registry, its server lists beside the program,
-    /// and file servers in FSDB.db with their FSA/Notification files.
+    /// domain gponly.test with Group Policy alone, and file servers in FSDB.db with their FSA/Notification files.
     /// </summary>
     public sealed class AuditRunFixture : IDisposable
     {
-        private const string ActLogs = @"SOFTWARE\WOW6432Node\SysazoAuditor Suite\SysazoAuditor Suite\ActLogs\corp.test\";
+        private const string ActLogs = @"SOFTWARE\WOW6432Node\SysazoAuditor Suite\SysazoAuditor Suite\ActLogs\";
 
         internal readonly ProgramRun Run = new ProgramRun();
 
@@ -20,17 +20,20 @@ namespace NotificationMail.Tests
         {
             // The test process keeps its registry where the program will read it.
             Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Run.RegistryPath);
-            SetValues(@"Active Directory\AG_COMM", "DC01", "Connection failed: RPC server unavailable", "DC02", "Auditing started",
+            SetValues(@"corp.test\Active Directory\AG_COMM", "DC01", "Connection failed: RPC server unavailable", "DC02", "Auditing started",
                 "DC03", "Auditing stopped: not enough disk space", "DC09", "Connection failed: not in the lists");
-            SetValues(@"Active Directory\DT_INST", "DT_INST", "Data insertion failed for Active Directory");
-            SetValues(@"Group Policy\AG_COMM", "GPSRV01", "Connection failed: access denied");
-            SetValues(@"Group Policy\DT_INST", "DT_INST", "Data insertion failed for Group Policy");
+            SetValues(@"corp.test\Active Directory\DT_INST", "DT_INST", "Data insertion failed for Active Directory");
+            SetValues(@"corp.test\Group Policy\AG_COMM", "GPSRV01", "Connection failed: access denied");
+            SetValues(@"corp.test\Group Policy\DT_INST", "DT_INST", "Data insertion failed for Group Policy");
+            SetValues(@"gponly.test\Group Policy\AG_COMM", "GPSRV02", "Connection failed: access denied");
 
             Run.StartSmtp();
             Run.WriteFile(@"Notifications/notify.dat", ProgramRun.NotifyDat(true, true, true, true, Run.Port));
             Run.WriteFile("corp.test/info.dat", "");
             Run.WriteFile("corp.test/ADDCinfo.dat", "DC01\r\nDC02\r\nDC03\r\n");
             Run.WriteFile("corp.test/ClientExchSrvinfo.dat", "gpsrv01\r\n");
+            Run.WriteFile("gponly.test/info.dat", "");
+            Run.WriteFile("gponly.test/ClientExchSrvinfo.dat", "GPSRV02\r\n");
             Run.WriteHosts(Tuple.Create("WINFRESH", 0), Tuple.Create("WINMISSING", 0), Tuple.Create("WINSTALE", 0), Tuple.Create("CLUSTER01", 2));
             Run.WriteFile("FSA/Notification/WINFRESH.txt", "", 1);
             Run.WriteFile("FSA/Notification/WINSTALE.txt", "", 20);
@@ -79,6 +82,7 @@ namespace NotificationMail.Tests
 
             Assert.Contains(">DC01<", html);
             Assert.Contains(">GPSRV01<", html);
+            Assert.Contains(">GPSRV02<", html);
             Assert.DoesNotContain("DC09", html);
             Assert.DoesNotContain("DC02", html);
             Assert.DoesNotContain("DC03", html);
@@ -116,6 +120,7 @@ namespace NotificationMail.Tests
             Assert.Contains("Windows Server", html);
             Assert.DoesNotContain("WINFRESH", html);
             Assert.Equal(6, m_fixture.Run.Mails().Count);
+            Assert.DoesNotContain("NotiFyFsdb.db", m_fixture.Run.OpenFiles);
         }
     }
 }

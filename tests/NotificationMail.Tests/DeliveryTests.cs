@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 namespace NotificationMail.Tests
@@ -23,6 +24,24 @@ namespace NotificationMail.Tests
                 Assert.Single(run.SentItems);
                 Assert.Empty(run.Outbox);
                 Assert.Single(run.AlertRows());
+            }
+        }
+
+        [Fact]
+        public void Delivery_WithTwoAccounts_MailsThroughEachAccountToItsOwnRecipients()
+        {
+            using (var run = new ProgramRun())
+            {
+                run.StartSmtp();
+                string second = ProgramRun.NotifyDat(false, false, true, false, run.Port, rcpt: "second@example.test");
+                run.WriteFile(@"Notifications/notify.dat", ProgramRun.NotifyDat(false, false, true, false, run.Port, rcpt: "first@example.test")
+                    + second.Substring(second.IndexOf("<EMAIL_ACCOUNT>")));
+                run.WriteHosts(Tuple.Create("FILESRV01", 0));
+                run.WriteFile("FSA/Notification/FSALicInfo.txt", "");
+
+                run.Run();
+
+                Assert.Equal(new[] { "first@example.test", "second@example.test" }, run.Mails().Select(mail => Assert.Single(mail.Item1)).OrderBy(address => address));
             }
         }
 

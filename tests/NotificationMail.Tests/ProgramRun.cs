@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using MimeKit;
 using netDumbster.smtp;
 using Xunit;
@@ -23,6 +24,7 @@ namespace NotificationMail.Tests
         public readonly int Port = FreePort();
         private SimpleSmtpServer m_smtp;
         private Process m_process;
+        private readonly ManualResetEvent m_prompted = new ManualResetEvent(false);
 
         public ProgramRun()
         {
@@ -49,6 +51,9 @@ namespace NotificationMail.Tests
         public string[] Outbox => EmlFiles("Outbox");
 
         public bool HasExited => m_process.HasExited;
+
+        /// <summary>`ls -l` of the program's open files, taken at its first prompt, after its checks ran.</summary>
+        public string OpenFiles { get; private set; }
 
         public static string NotifyDat(bool domainAudit, bool fileServerAudit, bool sqlInsertion, bool diskMemory,
             int port, string login = "", string pwd = "", string alertFlag = "true", string rcpt = "ops@example.test;admin@example.test")
@@ -147,7 +152,7 @@ namespace NotificationMail.Tests
             info.EnvironmentVariables["MONO_IOMAP"] = "all";
             info.EnvironmentVariables["MONO_REGISTRY_PATH"] = RegistryPath;
             m_process = Process.Start(info);
-            m_process.OutputDataReceived += (sender, e) => { };
+            m_process.OutputDataReceived += (sender, e) => m_prompted.Set();
             m_process.BeginOutputReadLine();
         }
 
@@ -156,10 +161,14 @@ namespace NotificationMail.Tests
             return m_process.WaitForExit(seconds * 1000);
         }
 
-        /// <summary>Starts the program, types `exit`, and waits for it to end.</summary>
+        /// <summary>Starts the program, types `exit` at its prompt, and waits for it to end.</summary>
         public void Run()
         {
             Start();
+            Assert.True(m_prompted.WaitOne(90000), "the program did not prompt");
+            Process ls = Process.Start(new ProcessStartInfo("ls", "-l /proc/" + m_process.Id + "/fd") { UseShellExecute = false, RedirectStandardOutput = true });
+            OpenFiles = ls.StandardOutput.ReadToEnd();
+            ls.WaitForExit();
             m_process.StandardInput.WriteLine("exit");
             m_process.StandardInput.Flush();
             Assert.True(WaitForExit(90), "the program did not end on exit");
