@@ -113,7 +113,7 @@ namespace NotificationMail
 
         public string m_strDomainNameForError { get; set; }
 
-        public int m_iTImerSentNotify { get; set; }
+        public int m_iTimerSentNotify { get; set; }
     }
 }
 

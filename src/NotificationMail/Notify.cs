@@ -219,10 +219,10 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
             bool bStatus = false;
             try
             {
-                string n_ConnStr = "URI=file:" + strLocalDbFilePath + "\\" + "LocalNotify.db;cache=shared;Compress=True;";
-                SQLiteConnection n_MemDBCon = new SQLiteConnection(n_ConnStr);
-                n_MemDBCon.Open();
-                m_sqlLite_Connection = n_MemDBCon;
+                string strConnectionString = "URI=file:" + strLocalDbFilePath + "\\" + "LocalNotify.db;cache=shared;Compress=True;";
+                SQLiteConnection objLocalDbConnection = new SQLiteConnection(strConnectionString);
+                objLocalDbConnection.Open();
+                m_sqlLite_Connection = objLocalDbConnection;
                 bStatus = true;
                 CreateLocalTable();
             }
@@ -289,17 +289,17 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
         {
             try
             {
-                SQLiteDataReader sql_Datawriter;
+                SQLiteDataReader sqlDataReader;
 
                 SQLiteCommand cmd = m_sqlLite_Connection.CreateCommand();
                 cmd.CommandText = "SELECT * FROM tblNotificationAlert";
 
-                sql_Datawriter = cmd.ExecuteReader();
+                sqlDataReader = cmd.ExecuteReader();
 
-                while (sql_Datawriter.Read())
+                while (sqlDataReader.Read())
                 {
-                    int iID = sql_Datawriter.GetInt32(0);
-                    string strEmailBody = sql_Datawriter.GetString(1);
+                    int iID = sqlDataReader.GetInt32(0);
+                    string strEmailBody = sqlDataReader.GetString(1);
 
                     Console.WriteLine(iID);
                 }
@@ -532,10 +532,10 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                         m_pListFsaDbInsertFailedInfo.Clear();
                         m_pListFsaDbInsertFailedInfo = new List<FsaDbInsertFailedInfo>();
                     }
-                    List<FsaDbInsertFailedInfo> pListFileServerFailureInfo = new List<FsaDbInsertFailedInfo>();
+                    List<FsaDbInsertFailedInfo> pListFsaDbInsertFailedInfo = new List<FsaDbInsertFailedInfo>();
 
-                    GetDbInsertFailureListForFSA(ref pListFileServerFailureInfo);
-                    m_pListFsaDbInsertFailedInfo = pListFileServerFailureInfo;
+                    GetDbInsertFailureListForFSA(ref pListFsaDbInsertFailedInfo);
+                    m_pListFsaDbInsertFailedInfo = pListFsaDbInsertFailedInfo;
                     ReadAndSendNetAppFileSerDBUsingSrv();
                 }
 
@@ -609,13 +609,13 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
             try
             {
                 long dueTime = 0;
-                if (m_objNotiFyFileInfo.m_iTImerSentNotify == 0)
+                if (m_objNotiFyFileInfo.m_iTimerSentNotify == 0)
                 {
                     dueTime = 21600000;
                 }
                 else
                 {
-                    dueTime = 1000 * m_objNotiFyFileInfo.m_iTImerSentNotify * 60 * 60;
+                    dueTime = 1000 * m_objNotiFyFileInfo.m_iTimerSentNotify * 60 * 60;
                 }
                 timerMonitorConnections = new System.Timers.Timer(dueTime);
 
@@ -633,7 +633,7 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
 
         }
 
-        public bool IsNotifyFileChanaged(NotifyFileInfo objNotiFyFileInfo)
+        public bool IsNotifyFileChanged(NotifyFileInfo objNotiFyFileInfo)
         {
             bool bResult = false;
             try
@@ -644,7 +644,7 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                         objNotiFyFileInfo.m_bFsaNetappAuditFlag != m_objNotiFyFileInfo.m_bFsaNetappAuditFlag ||
                         objNotiFyFileInfo.m_bSqlInsertFlag != m_objNotiFyFileInfo.m_bSqlInsertFlag ||
                         objNotiFyFileInfo.m_iStatusAlert != m_objNotiFyFileInfo.m_iStatusAlert ||
-                        objNotiFyFileInfo.m_iTImerSentNotify != m_objNotiFyFileInfo.m_iTImerSentNotify ||
+                        objNotiFyFileInfo.m_iTimerSentNotify != m_objNotiFyFileInfo.m_iTimerSentNotify ||
                         !string.Equals(objNotiFyFileInfo.m_strActionAlert, m_objNotiFyFileInfo.m_strActionAlert, StringComparison.OrdinalIgnoreCase) ||
                         !string.Equals(objNotiFyFileInfo.m_strAlertType, m_objNotiFyFileInfo.m_strAlertType, StringComparison.OrdinalIgnoreCase) ||
                         !string.Equals(objNotiFyFileInfo.m_strEmailAccount, m_objNotiFyFileInfo.m_strEmailAccount, StringComparison.OrdinalIgnoreCase) ||
@@ -695,9 +695,9 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                 }
                 else
                 {
-                    bool bIsChanaged = false;
-                    bIsChanaged = IsNotifyFileChanaged(objNotiFyFileInfo);
-                    if (bIsChanaged)
+                    bool bIsChanged = false;
+                    bIsChanged = IsNotifyFileChanged(objNotiFyFileInfo);
+                    if (bIsChanged)
                     {
                         m_objNotiFyFileInfo = new NotifyFileInfo();
                         m_objNotiFyFileInfo = objNotiFyFileInfo;
@@ -833,10 +833,10 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                         m_pListFsaDbInsertFailedInfo.Clear();
                         m_pListFsaDbInsertFailedInfo = new List<FsaDbInsertFailedInfo>();
                     }
-                    List<FsaDbInsertFailedInfo> pListFileServerFailureInfo = new List<FsaDbInsertFailedInfo>();
+                    List<FsaDbInsertFailedInfo> pListFsaDbInsertFailedInfo = new List<FsaDbInsertFailedInfo>();
 
-                    GetDbInsertFailureListForFSA(ref pListFileServerFailureInfo);
-                    m_pListFsaDbInsertFailedInfo = pListFileServerFailureInfo;
+                    GetDbInsertFailureListForFSA(ref pListFsaDbInsertFailedInfo);
+                    m_pListFsaDbInsertFailedInfo = pListFsaDbInsertFailedInfo;
                     ReadAndSendNetAppFileSerDBUsingSrv();
                 }
             }
@@ -1016,16 +1016,16 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
             return bFileFlag;
         }
 
-        public bool IsAuditLogFolderModified(string strFsaServerName)
+        public bool IsAuditLogFolderModified(string strAuditLogFolder)
         {
             bool bFileFlag = false;
             try
             {
-                if (Directory.Exists(strFsaServerName))
+                if (Directory.Exists(strAuditLogFolder))
                 {
                     TimeSpan ts;
                     ts = new TimeSpan();
-                    DateTime dtModifyDateTime = System.IO.Directory.GetLastWriteTime(strFsaServerName);
+                    DateTime dtModifyDateTime = System.IO.Directory.GetLastWriteTime(strAuditLogFolder);
                     DateTime dtCurDateTime = DateTime.Now;
                     if (dtCurDateTime > dtModifyDateTime)
                     {
@@ -1048,7 +1048,7 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
             return bFileFlag;
         }
 
-        public void GetDbInsertFailureListForFSA(ref List<FsaDbInsertFailedInfo> pListFileServerFailureInfo)
+        public void GetDbInsertFailureListForFSA(ref List<FsaDbInsertFailedInfo> pListFsaDbInsertFailedInfo)
         {
 
             try
@@ -1076,7 +1076,7 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                     {
                         objFSAFailure.m_strFailFileServer = objNetAppFileServerInfo.m_strFileServerName;
                         objFSAFailure.m_iHostType = objNetAppFileServerInfo.m_iHostType;
-                        pListFileServerFailureInfo.Add(objFSAFailure);
+                        pListFsaDbInsertFailedInfo.Add(objFSAFailure);
                     }
                 }
             }
@@ -1128,9 +1128,9 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                             strFileFolder = strFileFolder.TrimEnd('\\') + @"\FSA\FSMONAgent\NetApp Listener";
                             string strfullLinPath = strFileFolder + @"\" + strFsaServerName + ".lin";
                             string strlogPath = strFileFolder + @"\" + strFsaServerName + @"\" + @"AUDITLOGS";
-                            bool bIsFileExist1 = false;
-                            bIsFileExist1 = IsAuditLogFolderModified(strlogPath);
-                            if (!bIsFileExist1)
+                            bool bIsAuditLogModified = false;
+                            bIsAuditLogModified = IsAuditLogFolderModified(strlogPath);
+                            if (!bIsAuditLogModified)
                             {
                                 objFSAFailure.m_strFailFileServer = objNetAppFileServerInfo.m_strFileServerName;
                                 objFSAFailure.m_iHostType = objNetAppFileServerInfo.m_iHostType;
@@ -1199,13 +1199,13 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
             return sqlDBConnection;
         }
 
-        private NotifyFileInfo ReadNotifyFileinfo(string strFilePAth, ref bool bReadStatus, ref string strError)
+        private NotifyFileInfo ReadNotifyFileinfo(string strFilePath, ref bool bReadStatus, ref string strError)
         {
             NotifyFileInfo objNotiFyFileInfo = new NotifyFileInfo();
             try
             {
                 string strALERT_FLAG = "";
-                List<string> listAlert = GetValues1(strFilePAth, ref strALERT_FLAG);
+                List<string> listAlert = GetAlertSections(strFilePath, ref strALERT_FLAG);
                 m_objListAlert = listAlert;
 
                 if (strALERT_FLAG.Equals("true", StringComparison.OrdinalIgnoreCase))
@@ -1347,7 +1347,7 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
         public List<DomainAuditDetails> GetAllDomainRegistryValues(string[] strDirDomainArr)
         {
             List<DomainAuditDetails> pListDomainAuditInfo = new List<DomainAuditDetails>();
-            bool bsvcStartFlag = false;
+            bool bSvcStopFlag = false;
             try
             {
                 ServiceController[] svcArry = ServiceController.GetServices();
@@ -1360,7 +1360,7 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                         {
                             m_objNotiFyFileInfo.m_strDomainNameForError = "All";
                             m_objNotiFyFileInfo.m_strErrorModule = "Domain Auditing service stopped.";
-                            bsvcStartFlag = true;
+                            bSvcStopFlag = true;
                             break;
                         }
                     }
@@ -1373,25 +1373,25 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                     DomainAuditDetails objDomainAuditInfo = new DomainAuditDetails();
 
                     objDomainAuditInfo.m_strDomainName = strDomainName;
-                    objDomainAuditInfo.m_bIsDomainSrvStop = bsvcStartFlag;
+                    objDomainAuditInfo.m_bIsDomainSrvStop = bSvcStopFlag;
 
                     if (DomainIsExist(strDirDomainArr, objDomainAuditInfo.m_strDomainName))
                     {
                         RegistryKey readDomain_Obj = readSysazoObj.OpenSubKey(strDomainName);
-                        foreach (string strServerName in readDomain_Obj.GetSubKeyNames())
+                        foreach (string strAuditModule in readDomain_Obj.GetSubKeyNames())
                         {
                             Thread.Sleep(10);
                             List<ServerList> pServerList = new List<ServerList>();
                             List<GroupPolicyServerList> pListGroupPolicyServer = new List<GroupPolicyServerList>();
 
-                            if (strServerName.Equals("Group Policy", StringComparison.InvariantCultureIgnoreCase))
+                            if (strAuditModule.Equals("Group Policy", StringComparison.InvariantCultureIgnoreCase))
                             {
-                                RegistryKey readAG_COMM_Obj = readDomain_Obj.OpenSubKey(strServerName + "\\AG_COMM");
+                                RegistryKey readAG_COMM_Obj = readDomain_Obj.OpenSubKey(strAuditModule + "\\AG_COMM");
                                 if (readAG_COMM_Obj == null)
                                 {
                                     return pListDomainAuditInfo;
                                 }
-                                RegistryKey readDT_INST_Obj = readDomain_Obj.OpenSubKey(strServerName + "\\DT_INST");
+                                RegistryKey readDT_INST_Obj = readDomain_Obj.OpenSubKey(strAuditModule + "\\DT_INST");
                                 foreach (string valueNameAG_COMM in readAG_COMM_Obj.GetValueNames())
                                 {
                                     Thread.Sleep(10);
@@ -1422,14 +1422,14 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                                 objDomainAuditInfo.m_listGroupPolicyServer = pListGroupPolicyServer;
                             }
 
-                            if (strServerName.Equals("Active Directory", StringComparison.InvariantCultureIgnoreCase))
+                            if (strAuditModule.Equals("Active Directory", StringComparison.InvariantCultureIgnoreCase))
                             {
-                                RegistryKey readAG_COMM_Obj = readDomain_Obj.OpenSubKey(strServerName + "\\AG_COMM");
+                                RegistryKey readAG_COMM_Obj = readDomain_Obj.OpenSubKey(strAuditModule + "\\AG_COMM");
                                 if (readAG_COMM_Obj == null)
                                 {
                                     return pListDomainAuditInfo;
                                 }
-                                RegistryKey readDT_INST_Obj = readDomain_Obj.OpenSubKey(strServerName + "\\DT_INST");
+                                RegistryKey readDT_INST_Obj = readDomain_Obj.OpenSubKey(strAuditModule + "\\DT_INST");
                                 foreach (string valueNameAG_COMM in readAG_COMM_Obj.GetValueNames())
                                 {
                                     Thread.Sleep(10);
@@ -1484,20 +1484,20 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
 
                 objDomainAuditInfo.m_strDomainName = strDomainName;
                 RegistryKey readDomain_Obj = readSysazoObj.OpenSubKey(strDomainName);
-                foreach (string strServerName in readDomain_Obj.GetSubKeyNames())
+                foreach (string strAuditModule in readDomain_Obj.GetSubKeyNames())
                 {
                     Thread.Sleep(10);
                     List<ServerList> pServerList = new List<ServerList>();
                     List<GroupPolicyServerList> pListGroupPolicyServer = new List<GroupPolicyServerList>();
 
-                    if (strServerName.Equals("Group Policy", StringComparison.InvariantCultureIgnoreCase))
+                    if (strAuditModule.Equals("Group Policy", StringComparison.InvariantCultureIgnoreCase))
                     {
-                        RegistryKey readAG_COMM_Obj = readDomain_Obj.OpenSubKey(strServerName + "\\AG_COMM");
+                        RegistryKey readAG_COMM_Obj = readDomain_Obj.OpenSubKey(strAuditModule + "\\AG_COMM");
                         if (readAG_COMM_Obj == null)
                         {
                             return pListDomainAuditInfo;
                         }
-                        RegistryKey readDT_INST_Obj = readDomain_Obj.OpenSubKey(strServerName + "\\DT_INST");
+                        RegistryKey readDT_INST_Obj = readDomain_Obj.OpenSubKey(strAuditModule + "\\DT_INST");
                         foreach (string valueNameAG_COMM in readAG_COMM_Obj.GetValueNames())
                         {
                             Thread.Sleep(10);
@@ -1526,14 +1526,14 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                         objDomainAuditInfo.m_listGroupPolicyServer = pListGroupPolicyServer;
                     }
 
-                    if (strServerName.Equals("Active Directory", StringComparison.InvariantCultureIgnoreCase))
+                    if (strAuditModule.Equals("Active Directory", StringComparison.InvariantCultureIgnoreCase))
                     {
-                        RegistryKey readAG_COMM_Obj = readDomain_Obj.OpenSubKey(strServerName + "\\AG_COMM");
+                        RegistryKey readAG_COMM_Obj = readDomain_Obj.OpenSubKey(strAuditModule + "\\AG_COMM");
                         if (readAG_COMM_Obj == null)
                         {
                             return pListDomainAuditInfo;
                         }
-                        RegistryKey readDT_INST_Obj = readDomain_Obj.OpenSubKey(strServerName + "\\DT_INST");
+                        RegistryKey readDT_INST_Obj = readDomain_Obj.OpenSubKey(strAuditModule + "\\DT_INST");
                         foreach (string valueNameAG_COMM in readAG_COMM_Obj.GetValueNames())
                         {
                             Thread.Sleep(10);
@@ -2603,7 +2603,7 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
             strAssemHTMLTable = strAssemHTMLTable + strTd + "Error " + strTdEnd;
             strAssemHTMLTable += strTR_heading_end;
 
-            int ICounter = 1;
+            int iCounter = 1;
             try
             {
 
@@ -2614,17 +2614,17 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                         if (objServerList.m_strServerError.StartsWith("Auditing stopped", StringComparison.OrdinalIgnoreCase))
                         {
                             strAssemHTMLTable += strTRHtmlData;
-                            strAssemHTMLTable = strAssemHTMLTable + strTd + ICounter + strTdEnd;
+                            strAssemHTMLTable = strAssemHTMLTable + strTd + iCounter + strTdEnd;
                             strAssemHTMLTable = strAssemHTMLTable + strTd + objServerList.m_strServerName + strTdEnd;
                             strAssemHTMLTable = strAssemHTMLTable + strTd + objServerList.m_strServerError + strTdEnd;
                             strAssemHTMLTable += strTR_data_end;
-                            ICounter++;
+                            iCounter++;
                         }
                     }
 
 
                 }
-                if (ICounter > 1)
+                if (iCounter > 1)
                 {
                     bListAvailable = true;
                 }
@@ -2679,16 +2679,16 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                 {
 
                     string strCurrentPath = GetExecutingDirectoryName() + @"\" + objDomainAuditInfo.m_strDomainName;
-                    string[] ready = null;
+                    string[] strServerNamesFromFile = null;
                     string strADDCinfoFile = strCurrentPath + @"\" + "ADDCinfo.dat";
                     string strClientInfoFile = strCurrentPath + @"\" + "ClientExchSrvinfo.dat";
-                    ready = ReadAdDcAndClientInfoFile(strADDCinfoFile, strClientInfoFile);
+                    strServerNamesFromFile = ReadAdDcAndClientInfoFile(strADDCinfoFile, strClientInfoFile);
 
                     foreach (ServerList objServerList in objDomainAuditInfo.m_listServerList)
                     {
                         if (objServerList.m_strServerError.StartsWith("Connection failed", StringComparison.OrdinalIgnoreCase))
                         {
-                            bool bFlag = CheckMatchServerNameFromFileAndReg(objServerList.m_strServerName, ready);
+                            bool bFlag = CheckMatchServerNameFromFileAndReg(objServerList.m_strServerName, strServerNamesFromFile);
                             if (bFlag)
                             {
                                 strAssemHTMLTable += strTRHtmlData;
@@ -2706,7 +2706,7 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                     {
                         if (objServerList.m_strServerError.StartsWith("Connection failed", StringComparison.OrdinalIgnoreCase))
                         {
-                            bool bFlag = CheckMatchServerNameFromFileAndReg(objServerList.m_strServerName, ready);
+                            bool bFlag = CheckMatchServerNameFromFileAndReg(objServerList.m_strServerName, strServerNamesFromFile);
                             if (bFlag)
                             {
                                 strAssemHTMLTable += strTRHtmlData;
@@ -2774,16 +2774,16 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                 foreach (DomainAuditDetails objDomainAuditInfo in m_pListAllDomainAuditInfo)
                 {
                     string strCurrentPath = GetExecutingDirectoryName() + @"\" + objDomainAuditInfo.m_strDomainName;
-                    string[] ready = null;
+                    string[] strServerNamesFromFile = null;
                     string strADDCinfoFile = strCurrentPath + @"\" + "ADDCinfo.dat";
                     string strClientInfoFile = strCurrentPath + @"\" + "ClientExchSrvinfo.dat";
-                    ready = ReadAdDcAndClientInfoFile(strADDCinfoFile, strClientInfoFile);
+                    strServerNamesFromFile = ReadAdDcAndClientInfoFile(strADDCinfoFile, strClientInfoFile);
 
                     foreach (GroupPolicyServerList objServerList in objDomainAuditInfo.m_listGroupPolicyServer)
                     {
                         if (objServerList.m_strServerError.StartsWith("Connection failed", StringComparison.OrdinalIgnoreCase))
                         {
-                            bool bFlag = CheckMatchServerNameFromFileAndReg(objServerList.m_strServerName, ready);
+                            bool bFlag = CheckMatchServerNameFromFileAndReg(objServerList.m_strServerName, strServerNamesFromFile);
                             if (bFlag)
                             {
                                 strAssemHTMLTable += strTRHtmlData;
@@ -3433,7 +3433,7 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
 
                 int.Parse(strALERT_FLAGAll[13].ToString());
 
-                objNotiFyFileInfo.m_iTImerSentNotify = int.Parse(strALERT_FLAGAll[14].ToString());
+                objNotiFyFileInfo.m_iTimerSentNotify = int.Parse(strALERT_FLAGAll[14].ToString());
                 objNotiFyFileInfo.m_strEmailBody = strALERT_FLAGAll[15];
 
             }
@@ -3574,7 +3574,7 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
             return strAllAlertSection;
         }
 
-        public List<string> GetValues1(string strAlertFilePathName, ref string ALERT_FLAG)
+        public List<string> GetAlertSections(string strAlertFilePathName, ref string ALERT_FLAG)
         {
             Thread.Sleep(10);
             String strAllAlertSection = "";

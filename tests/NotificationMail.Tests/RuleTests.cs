@@ -26,7 +26,7 @@ namespace NotificationMail.Tests
                 .Replace("<DOMAIN_AUDIT_FLAG>True", "<DOMAIN_AUDIT_FLAG>tRuE"));
             string alertFlag = "";
 
-            string section = Assert.Single(m_notify.GetValues1(path, ref alertFlag));
+            string section = Assert.Single(m_notify.GetAlertSections(path, ref alertFlag));
             var info = new NotifyFileInfo();
             string error = "";
 
@@ -45,7 +45,7 @@ namespace NotificationMail.Tests
             Assert.False(info.m_bFsaNetappAuditFlag);
             Assert.True(info.m_bSqlInsertFlag);
             Assert.False(info.m_bDiskMemoryFlag);
-            Assert.Equal(1, info.m_iTImerSentNotify);
+            Assert.Equal(1, info.m_iTimerSentNotify);
             Assert.False(m_notify.m_bIsWithoutCred);
         }
 
@@ -58,7 +58,7 @@ namespace NotificationMail.Tests
             var info = new NotifyFileInfo();
             string error = "";
 
-            Assert.True(m_notify.UpdateNotifyInfo(ref info, Assert.Single(m_notify.GetValues1(path, ref alertFlag)), ref error));
+            Assert.True(m_notify.UpdateNotifyInfo(ref info, Assert.Single(m_notify.GetAlertSections(path, ref alertFlag)), ref error));
 
             Assert.True(m_notify.m_bIsWithoutCred);
         }
