@@ -12,16 +12,14 @@ namespace NotificationMail
 		{
 			try
 			{
-				bool flag = Program.mutex.WaitOne(TimeSpan.Zero, true);
-				if (flag)
+				if (mutex.WaitOne(TimeSpan.Zero, true))
 				{
 					new Notify();
-					Program.mutex.ReleaseMutex();
+					mutex.ReleaseMutex();
 				}
 			}
-			catch (Exception ex)
+			catch (Exception)
 			{
-				string ex2 = ex.Message;
 			}
 		}
 
@@ -287,12 +285,12 @@ namespace NotificationMail
                 int length = input.Length;
                 for (int i = 0; i < length; i++)
                 {
-                    int num = (int)input[i];
+                    int num = input[i];
                     num ^= 9000;
                     byte b = (byte)num;
                     result += b.ToString("X2");
                 }
-                result = new string(result.Reverse<char>().ToArray<char>());
+                result = new string(result.Reverse().ToArray());
             }
             catch
             {
@@ -305,13 +303,13 @@ namespace NotificationMail
             string text = "";
             try
             {
-                input = new string(input.Reverse<char>().ToArray<char>());
+                input = new string(input.Reverse().ToArray());
                 while (input.Length > 0)
                 {
                     string s = (input.Length > 1) ? input.Substring(0, 2) : input;
                     input = ((input.Length > 2) ? input.Substring(2) : "");
                     byte b = Convert.ToByte(s, 16);
-                    int num = (int)b;
+                    int num = b;
                     num ^= 9000;
                     byte b2 = (byte)num;
                     text += (char)b2;

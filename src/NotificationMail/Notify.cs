@@ -202,7 +202,7 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                                     objDBCommand.CommandText = strCreateTable;
                                     objDBCommand.ExecuteNonQuery();
                                 }
-                                catch (Exception ex){        string result = ex.Message;   }
+                                catch (Exception) { }
                             }
                         }
                     }
@@ -367,7 +367,7 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                 }
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
             }
             return strResult;
@@ -699,7 +699,6 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                     bIsChanged = IsNotifyFileChanged(objNotiFyFileInfo);
                     if (bIsChanged)
                     {
-                        m_objNotiFyFileInfo = new NotifyFileInfo();
                         m_objNotiFyFileInfo = objNotiFyFileInfo;
 
                         timerMonitorConnections.Stop();
@@ -1126,7 +1125,6 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                             string strFileFolder = "";
                             strFileFolder = GetExecutingDirectoryName();
                             strFileFolder = strFileFolder.TrimEnd('\\') + @"\FSA\FSMONAgent\NetApp Listener";
-                            string strfullLinPath = strFileFolder + @"\" + strFsaServerName + ".lin";
                             string strlogPath = strFileFolder + @"\" + strFsaServerName + @"\" + @"AUDITLOGS";
                             bool bIsAuditLogModified = false;
                             bIsAuditLogModified = IsAuditLogFolderModified(strlogPath);
@@ -1587,9 +1585,8 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                     Console.WriteLine("Message sent.");
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string strErrMsg = ex.Message;
             }
 
         }
@@ -1610,9 +1607,8 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                     htmlView.LinkedResources.Add(resource);
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string strErrMsg = ex.Message;
             }
 
             return htmlView;
@@ -1719,7 +1715,6 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                 resource.TransferEncoding = TransferEncoding.Base64;
                 resources.Add(resource);
 
-                var assembly1 = Assembly.GetExecutingAssembly();
                 var ImageStreamForLine = assembly.GetManifestResourceStream("NotificationMail.Resources.line.png");
 
                 LinkedResource resource1 = new LinkedResource(ImageStreamForLine, "image/png");
@@ -1727,9 +1722,8 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                 resource1.TransferEncoding = TransferEncoding.Base64;
                 resources.Add(resource1);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string strErrMsg = ex.Message;
             }
 
             return resources;
@@ -1748,7 +1742,7 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
             {
                 Chilkat.MailMan mailman = new Chilkat.MailMan();
                 mailman.SmtpHost = m_objNotiFyFileInfo.m_strServerIP;
-                mailman.SmtpPort = (int)m_objNotiFyFileInfo.m_iPort;
+                mailman.SmtpPort = m_objNotiFyFileInfo.m_iPort;
                 mailman.StartTLS = m_objNotiFyFileInfo.m_bSSLFlag;
                 mailman.SmtpUsername = m_objNotiFyFileInfo.m_strLogonName;
                 mailman.SmtpPassword = m_objNotiFyFileInfo.m_strPassword;
@@ -1757,27 +1751,22 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                 Stream ImageStreamForLogo = assembly.GetManifestResourceStream("NotificationMail.Resources.SysazoLogo.png");
 
 
-                var assembly1 = Assembly.GetExecutingAssembly();
-                Stream ImageStreamForLine = assembly1.GetManifestResourceStream("NotificationMail.Resources.line.png");
+                Stream ImageStreamForLine = assembly.GetManifestResourceStream("NotificationMail.Resources.line.png");
 
                 //Add file to email
-                Stream stream = ImageStreamForLogo;
-                Stream stream2 = ImageStreamForLine;
-
                 byte[] img_data;
-                using (BinaryReader reader = new BinaryReader(stream))
+                using (BinaryReader reader = new BinaryReader(ImageStreamForLogo))
                 {
-                    img_data = reader.ReadBytes((int)stream.Length);
+                    img_data = reader.ReadBytes((int)ImageStreamForLogo.Length);
                 }
 
                 byte[] img_data2;
-                using (BinaryReader reader2 = new BinaryReader(stream2))
+                using (BinaryReader reader2 = new BinaryReader(ImageStreamForLine))
                 {
-                    img_data2 = reader2.ReadBytes((int)stream2.Length);
+                    img_data2 = reader2.ReadBytes((int)ImageStreamForLine.Length);
                 }
 
                 Chilkat.Email email = new Chilkat.Email();
-                MailMessage message = new MailMessage();
                 email.From = m_objNotiFyFileInfo.m_strFromAlert;
                 String contentId = email.AddRelatedData("images/SysazoLogo.png", img_data);
                 bool success = email.LastMethodSuccess;
@@ -1852,8 +1841,7 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                 string strEmailBodynew = "";
                 foreach (var val in splitedBody)
                 {
-                    string strCurVal = val.ToString();
-                    strEmailBodynew += strCurVal;
+                    strEmailBodynew += val;
                 }
                 strEmailBodynew = strEmailBodynew.Replace(",<b></b>", "");
 
@@ -1881,7 +1869,7 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                     String emlFilenameFailed = "";
                     emlFilenameFailed = "NOTIFY_Failed{" + Guid.NewGuid().ToString() + "}" + ".eml";
                      String emlFilePathFailed = Path.Combine(m_strEmailDirFailed, emlFilenameFailed);
-                    email.SaveEml(emlFilePathFailed.ToString());
+                    email.SaveEml(emlFilePathFailed);
                 }
                 else
                 {
@@ -1889,13 +1877,12 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                     emlFilename = "NOTIFY_" + "{" + Guid.NewGuid().ToString() + "}" + ".eml";
 
                     String emlFilePath = Path.Combine(m_strEmailDir, emlFilename);
-                    email.SaveEml(emlFilePath.ToString());
+                    email.SaveEml(emlFilePath);
                 }
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string strErrMsg = ex.Message;
             }
         }
 
@@ -1915,7 +1902,7 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
 
                 Chilkat.MailMan mailman = new Chilkat.MailMan();
                 mailman.SmtpHost = m_objNotiFyFileInfo.m_strServerIP;
-                mailman.SmtpPort = (int)m_objNotiFyFileInfo.m_iPort;
+                mailman.SmtpPort = m_objNotiFyFileInfo.m_iPort;
                 mailman.StartTLS = m_objNotiFyFileInfo.m_bSSLFlag;
                 mailman.SmtpUsername = m_objNotiFyFileInfo.m_strLogonName;
                 mailman.SmtpPassword = m_objNotiFyFileInfo.m_strPassword;
@@ -1925,27 +1912,22 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                 var assembly = Assembly.GetExecutingAssembly();
                 var ImageStreamForLogo = assembly.GetManifestResourceStream("NotificationMail.Resources.SysazoLogo.png");
 
-                var assembly1 = Assembly.GetExecutingAssembly();
-                var ImageStreamForLine = assembly1.GetManifestResourceStream("NotificationMail.Resources.line.png");
+                var ImageStreamForLine = assembly.GetManifestResourceStream("NotificationMail.Resources.line.png");
 
                 //Add file to email
-                Stream stream = ImageStreamForLogo;
-                Stream stream2 = ImageStreamForLine;
-
                 byte[] img_data;
-                using (BinaryReader reader = new BinaryReader(stream))
+                using (BinaryReader reader = new BinaryReader(ImageStreamForLogo))
                 {
-                    img_data = reader.ReadBytes((int)stream.Length);
+                    img_data = reader.ReadBytes((int)ImageStreamForLogo.Length);
                 }
 
                 byte[] img_data2;
-                using (BinaryReader reader2 = new BinaryReader(stream2))
+                using (BinaryReader reader2 = new BinaryReader(ImageStreamForLine))
                 {
-                    img_data2 = reader2.ReadBytes((int)stream2.Length);
+                    img_data2 = reader2.ReadBytes((int)ImageStreamForLine.Length);
                 }
 
                 Chilkat.Email email = new Chilkat.Email();
-                MailMessage message = new MailMessage();
                 email.From = m_objNotiFyFileInfo.m_strFromAlert;
                 string[] lstAddress = Regex.Split(m_objNotiFyFileInfo.m_strToAlert, ";");
                 foreach (string objAddress in lstAddress)
@@ -2015,8 +1997,7 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                 string strEmailBodynew = "";
                 foreach (var val in splitedBody)
                 {
-                    string strCurVal = val.ToString();
-                    strEmailBodynew += strCurVal;
+                    strEmailBodynew += val;
                 }
 
                 strEmailBodynew = strEmailBodynew.Replace(",<b></b>", "");
@@ -2054,7 +2035,7 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                     String emlFilenameFailed = "";
                     emlFilenameFailed = "NOTIFY_Failed{" + Guid.NewGuid().ToString() + "}" + ".eml";
                     String emlFilePathFailed = Path.Combine(m_strEmailDirFailed, emlFilenameFailed);
-                    email.SaveEml(emlFilePathFailed.ToString());
+                    email.SaveEml(emlFilePathFailed);
                 }
                 else
                 {
@@ -2062,7 +2043,7 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                     String emlFilename = "";
                     emlFilename = "NOTIFY_" + "{" + Guid.NewGuid().ToString() + "}" + ".eml";
                     String emlFilePath = Path.Combine(m_strEmailDir, emlFilename);
-                    email.SaveEml(emlFilePath.ToString());
+                    email.SaveEml(emlFilePath);
                 }
 
                 DateTime dtCurDateTime = DateTime.Now;
@@ -2094,7 +2075,7 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
 
                 Chilkat.MailMan mailman = new Chilkat.MailMan();
                 mailman.SmtpHost = m_objNotiFyFileInfo.m_strServerIP;
-                mailman.SmtpPort = (int)m_objNotiFyFileInfo.m_iPort;
+                mailman.SmtpPort = m_objNotiFyFileInfo.m_iPort;
                 mailman.StartTLS = m_objNotiFyFileInfo.m_bSSLFlag;
                 mailman.SmtpUsername = m_objNotiFyFileInfo.m_strLogonName;
                 mailman.SmtpPassword = m_objNotiFyFileInfo.m_strPassword;
@@ -2104,27 +2085,22 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                 var assembly = Assembly.GetExecutingAssembly();
                 var ImageStreamForLogo = assembly.GetManifestResourceStream("NotificationMail.Resources.SysazoLogo.png");
 
-                var assembly1 = Assembly.GetExecutingAssembly();
-                var ImageStreamForLine = assembly1.GetManifestResourceStream("NotificationMail.Resources.line.png");
+                var ImageStreamForLine = assembly.GetManifestResourceStream("NotificationMail.Resources.line.png");
 
                 //Add file to email
-                Stream stream = ImageStreamForLogo;
-                Stream stream2 = ImageStreamForLine;
-
                 byte[] img_data;
-                using (BinaryReader reader = new BinaryReader(stream))
+                using (BinaryReader reader = new BinaryReader(ImageStreamForLogo))
                 {
-                    img_data = reader.ReadBytes((int)stream.Length);
+                    img_data = reader.ReadBytes((int)ImageStreamForLogo.Length);
                 }
 
                 byte[] img_data2;
-                using (BinaryReader reader2 = new BinaryReader(stream2))
+                using (BinaryReader reader2 = new BinaryReader(ImageStreamForLine))
                 {
-                    img_data2 = reader2.ReadBytes((int)stream2.Length);
+                    img_data2 = reader2.ReadBytes((int)ImageStreamForLine.Length);
                 }
 
                 Chilkat.Email email = new Chilkat.Email();
-                MailMessage message = new MailMessage();
                 email.From = m_objNotiFyFileInfo.m_strFromAlert;
                 string[] lstAddress = Regex.Split(m_objNotiFyFileInfo.m_strToAlert, ";");
                 foreach (string objAddress in lstAddress)
@@ -2194,8 +2170,7 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                 string strEmailBodynew = "";
                 foreach (var val in splitedBody)
                 {
-                    string strCurVal = val.ToString();
-                    strEmailBodynew += strCurVal;
+                    strEmailBodynew += val;
                 }
 
                 strEmailBodynew = strEmailBodynew.Replace(",<b></b>", "");
@@ -2234,7 +2209,7 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                     String emlFilenameFailed = "";
                     emlFilenameFailed = "NOTIFY_Failed{" + Guid.NewGuid().ToString() + "}" + ".eml";
                     String emlFilePathFailed = Path.Combine(m_strEmailDirFailed, emlFilenameFailed);
-                    email.SaveEml(emlFilePathFailed.ToString());
+                    email.SaveEml(emlFilePathFailed);
                 }
                 else
                 {
@@ -2242,7 +2217,7 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                     String emlFilename = "";
                     emlFilename = "NOTIFY_" + "{" + Guid.NewGuid().ToString() + "}" + ".eml";
                     String emlFilePath = Path.Combine(m_strEmailDir, emlFilename);
-                    email.SaveEml(emlFilePath.ToString());
+                    email.SaveEml(emlFilePath);
                 }
 
                 DateTime dtCurDateTime = DateTime.Now;
@@ -2280,12 +2255,6 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                 objExchangeAlertInfo.m_strActionAlert = m_objNotiFyFileInfo.m_strActionAlert;
 
                 objExchangeAlertInfo.m_strSubjectForAlert = "Notification Email!";
-
-                var assembly = Assembly.GetExecutingAssembly();
-                var ImageStreamForLogo = assembly.GetManifestResourceStream("NotificationMail.Resources.SysazoLogo.png");
-
-                var assembly1 = Assembly.GetExecutingAssembly();
-                var ImageStreamForLine = assembly1.GetManifestResourceStream("NotificationMail.Resources.line.png");
 
                 // define SMTP client
                 var sc = new SmtpClient(m_objNotiFyFileInfo.m_strServerIP, m_objNotiFyFileInfo.m_iPort);
@@ -2374,8 +2343,7 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                 string strEmailBodynew = "";
                 foreach (var val in splitedBody)
                 {
-                    string strCurVal = val.ToString();
-                    strEmailBodynew += strCurVal;
+                    strEmailBodynew += val;
                 }
 
                 strEmailBodynew = strEmailBodynew.Replace(",<b></b>", "");
@@ -2501,9 +2469,8 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                 strAssemHTMLTable += "<br><br>Sysazo Team";
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string strErrorr = ex.Message;
                 return null;
             }
             return strAssemHTMLTable;
@@ -2567,9 +2534,8 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                 strAssemHTMLTable += "<br><br>Sysazo Team";
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string strErrorr = ex.Message;
                 return null;
             }
             return strAssemHTMLTable;
@@ -2635,9 +2601,8 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                 strAssemHTMLTable += "<br><br>Sysazo Team";
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string strErrorr = ex.Message;
                 return null;
             }
             return strAssemHTMLTable;
@@ -2731,9 +2696,8 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                 strAssemHTMLTable += "<br><br>Sysazo Team";
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string strErrorr = ex.Message;
                 return null;
             }
             return strAssemHTMLTable;
@@ -2811,8 +2775,8 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
             }
             catch (Exception ex)
             {
-                string strErrorr = ex.Message;
-                WriteErrorLogForAlert("Exception in getHtmlInTableForGP with : " + strErrorr);
+                string strError = ex.Message;
+                WriteErrorLogForAlert("Exception in getHtmlInTableForGP with : " + strError);
                 return null;
             }
             return strAssemHTMLTable;
@@ -2858,8 +2822,7 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
         {
             string strHostType = "";
 
-            int iCase = iHostType;
-            switch (iCase)
+            switch (iHostType)
             {
                 case 0:
                     strHostType = "Windows Server";
@@ -3030,16 +2993,10 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
             try
             {
 
-                var assembly = Assembly.GetExecutingAssembly();
-                var ImageStreamForLogo = assembly.GetManifestResourceStream("NotificationMail.Resources.SysazoLogo.png");
-
-                var assembly1 = Assembly.GetExecutingAssembly();
-                var ImageStreamForLine = assembly1.GetManifestResourceStream("NotificationMail.Resources.line.png");
-
                 // define SMTP client
                 SmtpClient sc = new SmtpClient(m_objNotiFyFileInfo.m_strServerIP, m_objNotiFyFileInfo.m_iPort);
 
-                ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls | (SecurityProtocolType)SecurityProtocolType.Tls11 | (SecurityProtocolType)SecurityProtocolType.Tls12;
+                ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
 
                 if (m_objNotiFyFileInfo.m_bSSLFlag)
                 {
@@ -3074,9 +3031,7 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                 m.IsBodyHtml = true;
 
 
-                string strEmailbodyFromat = m_strEmailBodyFormat;
-                string strEmailbody = strEmailbodyFromat;
-                string strsubstring = strEmailbody;
+                string strsubstring = m_strEmailBodyFormat;
 
                 string[] splitedBody = strsubstring.Split('%');
                 for (int i = 0; i < splitedBody.Count(); i++)
@@ -3127,8 +3082,7 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                 string strEmailBodynew = "";
                 foreach (var val in splitedBody)
                 {
-                    string strCurVal = val.ToString();
-                    strEmailBodynew += strCurVal;
+                    strEmailBodynew += val;
                 }
 
                 strEmailBodynew = strEmailBodynew.Replace(",<b></b>", "");
@@ -3167,7 +3121,6 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
 
                 DateTime dtCurDateTime = DateTime.Now;
 
-                objExchangeAlertInfo.m_dtAlertTime = dtCurDateTime;
                 objExchangeAlertInfo.m_dtAlertTime = dtCurDateTime;
 
 
@@ -3261,9 +3214,8 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                 long len = fInfo.Length; 
                 MBsize = ((len / 1024f) / 1024f);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string str_Dummy = ex.Message;
             }
             return MBsize;
         }
@@ -3354,10 +3306,7 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
             try
             {
                 bFlag = true;
-                string totalString = strAlert;
-
                 string[] strALERT_FLAGAll = Regex.Split(strAlert, "<LEP_SEP>");
-                string[] resultnew = Regex.Split(totalString, "<LEP_SEP>");
 
                 string strEMAIL_ACCOUNT = strALERT_FLAGAll[0];
                 string strLOGIN = strALERT_FLAGAll[1];
@@ -3386,7 +3335,7 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                     objNotiFyFileInfo.m_bSSLFlag = false;
                 }
 
-                objNotiFyFileInfo.m_iPort = int.Parse(strALERT_FLAGAll[5].ToString());
+                objNotiFyFileInfo.m_iPort = int.Parse(strALERT_FLAGAll[5]);
                 objNotiFyFileInfo.m_strToAlert = strALERT_FLAGAll[6];
                 objNotiFyFileInfo.m_strAlertType = strALERT_FLAGAll[7];
                 objNotiFyFileInfo.m_strActionAlert = strALERT_FLAGAll[8];
@@ -3431,9 +3380,9 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                     objNotiFyFileInfo.m_bDiskMemoryFlag = false;
                 }
 
-                int.Parse(strALERT_FLAGAll[13].ToString());
+                int.Parse(strALERT_FLAGAll[13]);
 
-                objNotiFyFileInfo.m_iTimerSentNotify = int.Parse(strALERT_FLAGAll[14].ToString());
+                objNotiFyFileInfo.m_iTimerSentNotify = int.Parse(strALERT_FLAGAll[14]);
                 objNotiFyFileInfo.m_strEmailBody = strALERT_FLAGAll[15];
 
             }
@@ -3452,10 +3401,7 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
 
             try
             {
-                string totalString = strAlert;
-
                 string[] strALERT_FLAGAll = Regex.Split(strAlert, "<LEP_SEP>");
-                string[] resultnew = Regex.Split(totalString, "<LEP_SEP>");
 
                 string strEMAIL_ACCOUNT = strALERT_FLAGAll[0];
                 string strLOGIN = strALERT_FLAGAll[1];
@@ -3484,16 +3430,15 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                     objNotiFyFileInfo.m_bSSLFlag = false;
                 }
 
-                objNotiFyFileInfo.m_iPort = int.Parse(strALERT_FLAGAll[5].ToString());
+                objNotiFyFileInfo.m_iPort = int.Parse(strALERT_FLAGAll[5]);
                 objNotiFyFileInfo.m_strToAlert = strALERT_FLAGAll[6];
                 objNotiFyFileInfo.m_strAlertType = strALERT_FLAGAll[7];
                 objNotiFyFileInfo.m_strActionAlert = strALERT_FLAGAll[8];
                 objNotiFyFileInfo.m_strEmailBody = strALERT_FLAGAll[9];
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string strErr = ex.Message;
             }
             return strResult;
         }
@@ -3567,9 +3512,8 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                 }
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string strErr = ex.Message;
             }
             return strAllAlertSection;
         }
@@ -3687,9 +3631,8 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                 }
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string strErr = ex.Message;
             }
             return listAllAlert;
         }
