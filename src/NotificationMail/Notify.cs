@@ -424,7 +424,7 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                 string strNotifyFile = GetExecutingDirectoryName() + @"\Notifications" + @"\" + "notify.dat";
                 if (File.Exists(strNotifyFile))
                 {
-                    m_objNotiFyFileInfo = ReadNotifyFileinfo(strNotifyFile, ref bResultFlag, ref strErrorMsg);
+                    m_objNotiFyFileInfo = ReadNotifyFileInfo(strNotifyFile, ref bResultFlag, ref strErrorMsg);
                 }
                 else
                 {
@@ -680,7 +680,7 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                 string strNotifyFile = GetExecutingDirectoryName() + @"\Notifications" + @"\" + "notify.dat";
                 if (File.Exists(strNotifyFile))
                 {
-                    objNotiFyFileInfo = ReadNotifyFileinfo(strNotifyFile, ref bResultFlag, ref strErrorMsg);
+                    objNotiFyFileInfo = ReadNotifyFileInfo(strNotifyFile, ref bResultFlag, ref strErrorMsg);
                 }
                 else
                 {
@@ -738,7 +738,7 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                 string strNotifyFile = GetExecutingDirectoryName() + @"\Notifications" + @"\" + "notify.dat";
                 if (File.Exists(strNotifyFile))
                 {
-                    m_objNotiFyFileInfo = ReadNotifyFileinfo(strNotifyFile, ref bResultFlag, ref strErrorMsg);
+                    m_objNotiFyFileInfo = ReadNotifyFileInfo(strNotifyFile, ref bResultFlag, ref strErrorMsg);
                 }
                 else
                 {
@@ -930,7 +930,7 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
             }
         }
 
-        private void ReadAndSendNetAppUsingFsbdbFile(string str)
+        private void ReadAndSendNetAppUsingFsdbFile(string str)
         {
             try
             {
@@ -1197,7 +1197,7 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
             return sqlDBConnection;
         }
 
-        private NotifyFileInfo ReadNotifyFileinfo(string strFilePath, ref bool bReadStatus, ref string strError)
+        private NotifyFileInfo ReadNotifyFileInfo(string strFilePath, ref bool bReadStatus, ref string strError)
         {
             NotifyFileInfo objNotiFyFileInfo = new NotifyFileInfo();
             try
