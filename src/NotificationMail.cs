@@ -18,12 +18,14 @@ namespace NotificationMail
 					mutex.ReleaseMutex();
 				}
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
+				Console.Error.WriteLine(ex.Message);
+				Environment.ExitCode = 1;
 			}
 		}
 
-		private static Mutex mutex = new Mutex(true, "{8F6F0AC4-B9A1-45fd-A8CF-72F04E6BDE8F}");
+		private static Mutex mutex = new Mutex(false, "{8F6F0AC4-B9A1-45fd-A8CF-72F04E6BDE8F}");
 	}
 }
 
@@ -280,43 +282,31 @@ namespace NotificationMail
         public static string EncryptString(string input)
         {
             string result = string.Empty;
-            try
+            int length = input.Length;
+            for (int i = 0; i < length; i++)
             {
-                int length = input.Length;
-                for (int i = 0; i < length; i++)
-                {
-                    int num = input[i];
-                    num ^= 9000;
-                    byte b = (byte)num;
-                    result += b.ToString("X2");
-                }
-                result = new string(result.Reverse().ToArray());
+                int num = input[i];
+                num ^= 9000;
+                byte b = (byte)num;
+                result += b.ToString("X2");
             }
-            catch
-            {
-            }
+            result = new string(result.Reverse().ToArray());
             return result;
         }
 
         public static string DecryptString(string input)
         {
             string text = "";
-            try
+            input = new string(input.Reverse().ToArray());
+            while (input.Length > 0)
             {
-                input = new string(input.Reverse().ToArray());
-                while (input.Length > 0)
-                {
-                    string s = (input.Length > 1) ? input.Substring(0, 2) : input;
-                    input = ((input.Length > 2) ? input.Substring(2) : "");
-                    byte b = Convert.ToByte(s, 16);
-                    int num = b;
-                    num ^= 9000;
-                    byte b2 = (byte)num;
-                    text += (char)b2;
-                }
-            }
-            catch
-            {
+                string s = (input.Length > 1) ? input.Substring(0, 2) : input;
+                input = ((input.Length > 2) ? input.Substring(2) : "");
+                byte b = Convert.ToByte(s, 16);
+                int num = b;
+                num ^= 9000;
+                byte b2 = (byte)num;
+                text += (char)b2;
             }
             return text;
         }

@@ -18,6 +18,7 @@ using System.Timers;
 using System.Threading;
 using System.ComponentModel;
 using System.Linq;
+using System.Runtime.CompilerServices;
 
 namespace NotificationMail
 {
@@ -323,7 +324,7 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
             {
                 Thread.Sleep(10);
                 string[] strArry = System.IO.File.ReadAllLines(DataBaseInfoPath, Encoding.Unicode);
-                if (strArry.Length > 4)
+                if (strArry.Length > 5)
                 {
                     m_DBInfo = new DatabaseInfo();
                     m_DBInfo.ServerName = strArry[1];
@@ -670,6 +671,7 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
             return bResult;
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         private void TimerForCheckFileUpdate(object sender, ElapsedEventArgs e)
         {
             try
@@ -715,6 +717,7 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
             }
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         private void timerMonitorConnections_Tick(object sender, ElapsedEventArgs e)
         {
             try
@@ -1387,7 +1390,7 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                                 RegistryKey readAG_COMM_Obj = readDomain_Obj.OpenSubKey(strAuditModule + "\\AG_COMM");
                                 if (readAG_COMM_Obj == null)
                                 {
-                                    return pListDomainAuditInfo;
+                                    continue;
                                 }
                                 RegistryKey readDT_INST_Obj = readDomain_Obj.OpenSubKey(strAuditModule + "\\DT_INST");
                                 foreach (string valueNameAG_COMM in readAG_COMM_Obj.GetValueNames())
@@ -1418,6 +1421,8 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                                     }
                                 }
                                 objDomainAuditInfo.m_listGroupPolicyServer = pListGroupPolicyServer;
+                                readAG_COMM_Obj.Close();
+                                readDT_INST_Obj?.Close();
                             }
 
                             if (strAuditModule.Equals("Active Directory", StringComparison.InvariantCultureIgnoreCase))
@@ -1425,7 +1430,7 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                                 RegistryKey readAG_COMM_Obj = readDomain_Obj.OpenSubKey(strAuditModule + "\\AG_COMM");
                                 if (readAG_COMM_Obj == null)
                                 {
-                                    return pListDomainAuditInfo;
+                                    continue;
                                 }
                                 RegistryKey readDT_INST_Obj = readDomain_Obj.OpenSubKey(strAuditModule + "\\DT_INST");
                                 foreach (string valueNameAG_COMM in readAG_COMM_Obj.GetValueNames())
@@ -1457,12 +1462,15 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                                     }
                                 }
                                 objDomainAuditInfo.m_listServerList = pServerList;
+                                readAG_COMM_Obj.Close();
+                                readDT_INST_Obj?.Close();
                             }
                         }
+                        readDomain_Obj.Close();
                         pListDomainAuditInfo.Add(objDomainAuditInfo);
                     }
                 }
-
+                readSysazoObj.Close();
             }
             catch (Exception ex)
             {
@@ -1493,7 +1501,7 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                         RegistryKey readAG_COMM_Obj = readDomain_Obj.OpenSubKey(strAuditModule + "\\AG_COMM");
                         if (readAG_COMM_Obj == null)
                         {
-                            return pListDomainAuditInfo;
+                            continue;
                         }
                         RegistryKey readDT_INST_Obj = readDomain_Obj.OpenSubKey(strAuditModule + "\\DT_INST");
                         foreach (string valueNameAG_COMM in readAG_COMM_Obj.GetValueNames())
@@ -1522,6 +1530,8 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                             pListGroupPolicyServer.Add(objGroupPolicyServerList);
                         }
                         objDomainAuditInfo.m_listGroupPolicyServer = pListGroupPolicyServer;
+                        readAG_COMM_Obj.Close();
+                        readDT_INST_Obj?.Close();
                     }
 
                     if (strAuditModule.Equals("Active Directory", StringComparison.InvariantCultureIgnoreCase))
@@ -1529,7 +1539,7 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                         RegistryKey readAG_COMM_Obj = readDomain_Obj.OpenSubKey(strAuditModule + "\\AG_COMM");
                         if (readAG_COMM_Obj == null)
                         {
-                            return pListDomainAuditInfo;
+                            continue;
                         }
                         RegistryKey readDT_INST_Obj = readDomain_Obj.OpenSubKey(strAuditModule + "\\DT_INST");
                         foreach (string valueNameAG_COMM in readAG_COMM_Obj.GetValueNames())
@@ -1558,10 +1568,14 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                             pServerList.Add(objServerList);
                         }
                         objDomainAuditInfo.m_listServerList = pServerList;
+                        readAG_COMM_Obj.Close();
+                        readDT_INST_Obj?.Close();
                     }
                 }
+                readDomain_Obj.Close();
                 pListDomainAuditInfo.Add(objDomainAuditInfo);
             }
+            readSysazoObj.Close();
             return pListDomainAuditInfo;
         }
 
@@ -1693,7 +1707,7 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                         linkText = link;
                     }
 
-                    sb.Append(String.Format(nofollow ? _linkNoFollow : _link, linkText, link));
+                    sb.Append(String.Format(nofollow ? _linkNoFollow : _link, link, linkText));
 
                     start += 2;
                 }
@@ -1783,7 +1797,6 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                 }
 
                 string strEmailbody = m_objNotiFyFileInfo.m_strEmailBody;
-                strEmailbody = "";
                 string strsubstring = strEmailbody;
 
                 string[] splitedBody = strsubstring.Split('%');
@@ -1854,7 +1867,7 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                 Chilkat.StringBuilder sbHtml = new Chilkat.StringBuilder();
                 sbHtml.Append(body);
                 sbHtml.Replace("SysazoLogo", contentId);
-                sbHtml.Replace("line", contentId2);
+                sbHtml.Replace("cid:line", "cid:" + contentId2);
                 email.SetHtmlBody(sbHtml.GetAsString());
 
                 string strSubject = "";
@@ -1881,8 +1894,9 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                 }
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                WriteErrorLogForAlert("Exception in SaveEmlForFailedReport : " + ex.Message);
             }
         }
 
@@ -1939,7 +1953,6 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                 }
 
                 string strEmailbody = m_objNotiFyFileInfo.m_strEmailBody;
-                strEmailbody = "";
                 string strsubstring = strEmailbody;
 
                 string[] splitedBody = strsubstring.Split('%');
@@ -2019,7 +2032,7 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                 Chilkat.StringBuilder sbHtml = new Chilkat.StringBuilder();
                 sbHtml.Append(body);
                 sbHtml.Replace("SysazoLogo", contentId);
-                sbHtml.Replace("line", contentId2);
+                sbHtml.Replace("cid:line", "cid:" + contentId2);
                 email.SetHtmlBody(sbHtml.GetAsString());
 
                 string strSubject = "";
@@ -2054,8 +2067,10 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                 objExchangeAlertInfo.m_strSendAlertTime = strCurTime;
                 objExchangeAlertInfo.m_iStatusAlert = 1;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                strError1 = ex.Message;
+                WriteErrorLogForAlert("Exception in SaveEmailInEML : " + strError1);
             }
 
             return bStatus;
@@ -2112,7 +2127,6 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                 }
 
                 string strEmailbody = m_objNotiFyFileInfo.m_strEmailBody;
-                strEmailbody = "";
                 string strsubstring = strEmailbody;
 
                 string[] splitedBody = strsubstring.Split('%');
@@ -2192,7 +2206,7 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                 Chilkat.StringBuilder sbHtml = new Chilkat.StringBuilder();
                 sbHtml.Append(body);
                 sbHtml.Replace("SysazoLogo", contentId);
-                sbHtml.Replace("line", contentId2);
+                sbHtml.Replace("cid:line", "cid:" + contentId2);
                 email.SetHtmlBody(sbHtml.GetAsString());
 
                 string strSubject = "";
@@ -2245,6 +2259,8 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
         public bool SendWitCredUsingSMTP(ref ExchangeAlertInfoDB objExchangeAlertInfo, ref string strError)
         {
             bool bStatus = false;
+            SmtpClient sc = null;
+            MailMessage m = null;
             try
             {
 
@@ -2257,7 +2273,7 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                 objExchangeAlertInfo.m_strSubjectForAlert = "Notification Email!";
 
                 // define SMTP client
-                var sc = new SmtpClient(m_objNotiFyFileInfo.m_strServerIP, m_objNotiFyFileInfo.m_iPort);
+                sc = new SmtpClient(m_objNotiFyFileInfo.m_strServerIP, m_objNotiFyFileInfo.m_iPort);
                 if (m_objNotiFyFileInfo.m_bSSLFlag)
                 {
                     sc.EnableSsl = true;
@@ -2269,7 +2285,7 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
 
 
                 // add from,to mailaddresses
-                MailMessage m = new MailMessage();
+                m = new MailMessage();
                 NetworkCredential credential = new NetworkCredential(m_objNotiFyFileInfo.m_strLogonName, m_objNotiFyFileInfo.m_strPassword);
                 sc.Credentials = credential;
                 m.From = new MailAddress(m_objNotiFyFileInfo.m_strFromAlert);
@@ -2285,7 +2301,6 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                 m.IsBodyHtml = true;
 
                 string strEmailbody = m_objNotiFyFileInfo.m_strEmailBody;
-                strEmailbody = "";
                 string strsubstring = strEmailbody;
 
                 string[] splitedBody = strsubstring.Split('%');
@@ -2385,10 +2400,6 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                 string strCurTime = dtCurDateTime.ToString("yyyy") + "_" + dtCurDateTime.ToString("MM") + "_" + dtCurDateTime.ToString("dd") + "_" + dtCurDateTime.ToString("HH") + "_" + dtCurDateTime.ToString("mm") + "_" + dtCurDateTime.ToString("ss") + "_" + dtCurDateTime.ToString("tt");
                 objExchangeAlertInfo.m_strSendAlertTime = strCurTime;
                 objExchangeAlertInfo.m_iStatusAlert = 1;
-
-                m.Dispose();
-                sc.Dispose();
-
             }
             catch (Exception ex)
             {
@@ -2405,6 +2416,11 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                 objExchangeAlertInfo.m_strSendAlertTime = strCurTime;
 
                 objExchangeAlertInfo.m_iStatusAlert = 0;
+            }
+            finally
+            {
+                m?.Dispose();
+                sc?.Dispose();
             }
 
             return bStatus;
@@ -2990,11 +3006,13 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
         public bool SendWithOutCred(ref ExchangeAlertInfoDB objExchangeAlertInfo)
         {
             bool bStatus = false;
+            SmtpClient sc = null;
+            MailMessage m = null;
             try
             {
 
                 // define SMTP client
-                SmtpClient sc = new SmtpClient(m_objNotiFyFileInfo.m_strServerIP, m_objNotiFyFileInfo.m_iPort);
+                sc = new SmtpClient(m_objNotiFyFileInfo.m_strServerIP, m_objNotiFyFileInfo.m_iPort);
 
                 ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
 
@@ -3008,7 +3026,7 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                 }
 
                 // add from,to mailaddresses
-                MailMessage m = new MailMessage();
+                m = new MailMessage();
 
                 m.From = new MailAddress(m_objNotiFyFileInfo.m_strFromAlert);
 
@@ -3031,7 +3049,7 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                 m.IsBodyHtml = true;
 
 
-                string strsubstring = m_strEmailBodyFormat;
+                string strsubstring = m_objNotiFyFileInfo.m_strEmailBody;
 
                 string[] splitedBody = strsubstring.Split('%');
                 for (int i = 0; i < splitedBody.Count(); i++)
@@ -3129,10 +3147,6 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
 
                 objExchangeAlertInfo.m_iStatusAlert = 1;
                 bStatus = true;
-
-                m.Dispose();
-                sc.Dispose();
-
             }
             catch (Exception ex)
             {
@@ -3152,6 +3166,11 @@ CREATE TABLE [dbo].[" + tableName + @"] ([Id] [int] IDENTITY(1,1) NOT NULL,
                 WriteErrorLogForAlert("Error - SendAlertEmails due to : " + strException);
 
 
+            }
+            finally
+            {
+                m?.Dispose();
+                sc?.Dispose();
             }
             return bStatus;
         }

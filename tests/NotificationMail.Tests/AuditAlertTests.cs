@@ -8,7 +8,7 @@ namespace NotificationMail.Tests
 {
     /// <summary>
     /// One run with every check on: domain corp.test in the registry, its server lists beside the program,
-    /// domain gponly.test with Group Policy alone, and file servers in FSDB.db with their FSA/Notification files.
+    /// domain gponly.test with Group Policy alone, domain nogpcomm.test whose Group Policy key has no AG_COMM, and file servers in FSDB.db with their FSA/Notification files.
     /// </summary>
     public sealed class AuditRunFixture : IDisposable
     {
@@ -26,6 +26,8 @@ namespace NotificationMail.Tests
             SetValues(@"corp.test\Group Policy\AG_COMM", "GPSRV01", "Connection failed: access denied");
             SetValues(@"corp.test\Group Policy\DT_INST", "DT_INST", "Data insertion failed for Group Policy");
             SetValues(@"gponly.test\Group Policy\AG_COMM", "GPSRV02", "Connection failed: access denied");
+            SetValues(@"nogpcomm.test\Active Directory\AG_COMM", "DC11", "Connection failed: host offline");
+            SetValues(@"nogpcomm.test\Group Policy\DT_INST", "DT_INST", "");
 
             Run.StartSmtp();
             Run.WriteFile(@"Notifications/notify.dat", ProgramRun.NotifyDat(true, true, true, true, Run.Port));
@@ -34,6 +36,8 @@ namespace NotificationMail.Tests
             Run.WriteFile("corp.test/ClientExchSrvinfo.dat", "gpsrv01\r\n");
             Run.WriteFile("gponly.test/info.dat", "");
             Run.WriteFile("gponly.test/ClientExchSrvinfo.dat", "GPSRV02\r\n");
+            Run.WriteFile("nogpcomm.test/info.dat", "");
+            Run.WriteFile("nogpcomm.test/ADDCinfo.dat", "DC11\r\n");
             Run.WriteHosts(Tuple.Create("WINFRESH", 0), Tuple.Create("WINMISSING", 0), Tuple.Create("WINSTALE", 0), Tuple.Create("CLUSTER01", 2));
             Run.WriteFile("FSA/Notification/WINFRESH.txt", "", 1);
             Run.WriteFile("FSA/Notification/WINSTALE.txt", "", 20);
@@ -83,6 +87,7 @@ namespace NotificationMail.Tests
             Assert.Contains(">DC01<", html);
             Assert.Contains(">GPSRV01<", html);
             Assert.Contains(">GPSRV02<", html);
+            Assert.Contains(">DC11<", html);
             Assert.DoesNotContain("DC09", html);
             Assert.DoesNotContain("DC02", html);
             Assert.DoesNotContain("DC03", html);

@@ -7,6 +7,9 @@ namespace NotificationMail.Tests
 {
     public class DeliveryTests
     {
+        internal const string Body = "Check before the deadline: [[http://example.test/report][Report]]";
+        internal const string BodyHtml = "Check before the deadline: <a href=\"http://example.test/report\">Report</a>";
+
         [Fact]
         public void Delivery_WithLogin_ReachesSmtpServer()
         {
@@ -14,14 +17,16 @@ namespace NotificationMail.Tests
             {
                 run.StartSmtp();
                 run.WriteFile(@"Notifications/notify.dat", ProgramRun.NotifyDat(false, false, true, false, run.Port,
-                    login: "alerts", pwd: SysazoEncryption.EncryptString("s3cret!")));
+                    login: "alerts", pwd: SysazoEncryption.EncryptString("s3cret!"), body: Body));
                 run.WriteHosts(Tuple.Create("FILESRV01", 0));
                 run.WriteFile("FSA/Notification/FSALicInfo.txt", "");
 
                 run.Run();
 
-                Assert.Contains(">FILESRV01<", Assert.Single(run.Mails()).Item2);
-                Assert.Single(run.SentItems);
+                string html = Assert.Single(run.Mails()).Item2;
+                Assert.Contains(">FILESRV01<", html);
+                Assert.Contains(BodyHtml, html);
+                Assert.Contains(BodyHtml, MimeKit.MimeMessage.Load(Assert.Single(run.SentItems)).HtmlBody);
                 Assert.Empty(run.Outbox);
                 Assert.Single(run.AlertRows());
             }
@@ -53,7 +58,7 @@ namespace NotificationMail.Tests
             using (var run = new ProgramRun())
             {
                 run.WriteFile(@"Notifications/notify.dat", ProgramRun.NotifyDat(false, false, true, false, run.Port,
-                    login: login, pwd: login == "" ? "" : SysazoEncryption.EncryptString("s3cret!")));
+                    login: login, pwd: login == "" ? "" : SysazoEncryption.EncryptString("s3cret!"), body: Body));
                 run.WriteHosts(Tuple.Create("FILESRV01", 0));
                 run.WriteFile("FSA/Notification/FSALicInfo.txt", "");
 
@@ -62,6 +67,7 @@ namespace NotificationMail.Tests
                 string eml = Assert.Single(run.Outbox);
                 Assert.StartsWith("NOTIFY_Failed{", Path.GetFileName(eml));
                 Assert.Contains(">FILESRV01<", MimeKit.MimeMessage.Load(eml).HtmlBody);
+                Assert.Contains("Check before the deadline", MimeKit.MimeMessage.Load(eml).HtmlBody);
                 Assert.Empty(run.SentItems);
                 Assert.Single(run.AlertRows());
             }

@@ -56,7 +56,7 @@ namespace NotificationMail.Tests
         public string OpenFiles { get; private set; }
 
         public static string NotifyDat(bool domainAudit, bool fileServerAudit, bool sqlInsertion, bool diskMemory,
-            int port, string login = "", string pwd = "", string alertFlag = "true", string rcpt = "ops@example.test;admin@example.test")
+            int port, string login = "", string pwd = "", string alertFlag = "true", string rcpt = "ops@example.test;admin@example.test", string body = "")
         {
             return string.Join("\r\n", new[]
             {
@@ -77,7 +77,7 @@ namespace NotificationMail.Tests
                 "<DISK_MEMORY_FLAG>" + diskMemory + "</DISK_MEMORY_FLAG>",
                 "<DISK_MEMORY_SIZE>10</DISK_MEMORY_SIZE>",
                 "<TIME>1</TIME>",
-                "<BODY></BODY>",
+                "<BODY>" + body + "</BODY>",
                 "</EMAIL_ACCOUNT>",
                 ""
             });

@@ -12,7 +12,7 @@ namespace NotificationMail.Tests
             using (var run = new ProgramRun())
             {
                 run.StartSmtp();
-                run.WriteFile(@"Notifications/notify.dat", ProgramRun.NotifyDat(false, false, true, false, run.Port));
+                run.WriteFile(@"Notifications/notify.dat", ProgramRun.NotifyDat(false, false, true, false, run.Port, body: DeliveryTests.Body));
                 run.WriteHosts(Tuple.Create("FILESRV01", 0), Tuple.Create("NETAPP01", 1));
                 run.WriteFile("FSA/Notification/FSALicInfo.txt", "");
 
@@ -24,7 +24,10 @@ namespace NotificationMail.Tests
                 Assert.Contains(">FILESRV01<", mail.Item2);
                 Assert.Contains(">NETAPP01<", mail.Item2);
                 Assert.Contains("NetApp 7 Mode", mail.Item2);
-                Assert.Contains("FILESRV01", MimeKit.MimeMessage.Load(Assert.Single(run.SentItems)).HtmlBody);
+                Assert.Contains(DeliveryTests.BodyHtml, mail.Item2);
+                string copy = MimeKit.MimeMessage.Load(Assert.Single(run.SentItems)).HtmlBody;
+                Assert.Contains("FILESRV01", copy);
+                Assert.Contains(DeliveryTests.BodyHtml, copy);
                 Assert.Equal("ops@example.test;admin@example.test", Assert.Single(run.AlertRows()));
             }
         }
@@ -33,6 +36,7 @@ namespace NotificationMail.Tests
         [InlineData(null, null, "Notify.dat file does not exist,so application is closed")]
         [InlineData("<ALERT_FLAG>true", "<ALERT_FLAG>false", "Return with error  : ")]
         [InlineData("<PORT>", "<PORT>x", "Exception - UpdateNotifyInfo : ")]
+        [InlineData("<PWD>", "<PWD>not-hex", "Exception - UpdateNotifyInfo : ")]
         public void Start_WithUnusableNotifyDat_LogsAndEndsWithoutWaitingForExit(string setting, string changedTo, string logLine)
         {
             using (var run = new ProgramRun())
