@@ -67,7 +67,7 @@ namespace NotificationMail.Tests
                 string eml = Assert.Single(run.Outbox);
                 Assert.StartsWith("NOTIFY_Failed{", Path.GetFileName(eml));
                 Assert.Contains(">FILESRV01<", MimeKit.MimeMessage.Load(eml).HtmlBody);
-                Assert.Contains("Check before the deadline", MimeKit.MimeMessage.Load(eml).HtmlBody);
+                Assert.Contains(BodyHtml, MimeKit.MimeMessage.Load(eml).HtmlBody);
                 Assert.Empty(run.SentItems);
                 Assert.Single(run.AlertRows());
             }
