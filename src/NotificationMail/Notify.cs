@@ -48,7 +48,6 @@ namespace NotificationMail
         public string m_strLoginPassword = "";
         public string m_strLoginserverIp = "";
         public string m_strReceiverEmailAddress = "";
-        public string m_strEmailBodyFormat = "";
         public string m_strSubjectForSendAlertOnly = "";
         public string m_strEmailSentAtForAlert = "";
         public string m_strContentTypeForAlert = "";
